@@ -1,5 +1,7 @@
 using System;
+using System.Reflection;
 using System.Runtime.InteropServices;
+using System.ServiceModel;
 using AppServerInterop;
 using AppServerStandIn;
 using Xunit;
@@ -46,6 +48,14 @@ namespace AppServerInterop.Tests
             midas.AS_ApplyUpdates("Habitaciones", new object[] { new object[] { 101, "Simple" }, new object[] { 102, "Doble" } }, 0, out _, ref owner);
         }
 
+        /// <summary>El servidor ejecuta cada llamada pero responde despues del timeout del canal</summary>
+        void ResponderTarde()
+        {
+            servidor.Demora = TimeSpan.FromSeconds(2);
+            object canal = typeof(AppServerBridge).GetField("com", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(bridge);
+            ((IContextChannel)canal).OperationTimeout = TimeSpan.FromSeconds(1);
+        }
+
         [Fact]
         public void Conectar_y_login()
         {
@@ -75,6 +85,12 @@ namespace AppServerInterop.Tests
             Assert.Equal(DBNull.Value, r);
             Assert.Equal(0, errores);
             Assert.Single(servidor.Proveedores["Habitaciones"]);
+
+            // un timeout con el delta ya aplicado no lo envia de nuevo
+            ResponderTarde();
+            Assert.StartsWith("System.TimeoutException", Assert.Throws<COMException>(
+                () => midas.AS_ApplyUpdates("Habitaciones", new object[] { new object[] { 102, "Doble" } }, 0, out _, ref owner)).Message);
+            Assert.Equal(2, servidor.Proveedores["Habitaciones"].Count);
         }
 
         [Fact]
@@ -191,6 +207,11 @@ namespace AppServerInterop.Tests
             Assert.Equal(1, bridge.EjecutarSQL(new object[] { "SELECT 1" }, out object salida, out string error));
             Assert.Equal(new object[] { "EMP1", "SELECT 1" }, salida);
             Assert.Equal("", error);
+
+            // un timeout con la sentencia ya ejecutada no la ejecuta de nuevo
+            ResponderTarde();
+            Assert.StartsWith("System.TimeoutException", Assert.Throws<COMException>(
+                () => bridge.EjecutarSQL(new object[] { "INSERT X" }, out _, out _)).Message);
         }
 
         [Fact]

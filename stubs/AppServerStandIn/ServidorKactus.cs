@@ -37,6 +37,9 @@ namespace AppServerStandIn
         /// <summary>Programas cuyas salidas se actualizaron (ActualizarSalidas)</summary>
         public ConcurrentQueue<string> Salidas { get; } = new ConcurrentQueue<string>();
 
+        /// <summary>Espera antes de enviar cada respuesta, ya ejecutada la llamada (timeout del cliente)</summary>
+        public TimeSpan Demora { get; set; }
+
         public ServidorKactus(int puerto, string usuario, string clave)
         {
             Puerto = puerto;
@@ -92,6 +95,7 @@ namespace AppServerStandIn
                         case 0x0C: s.WriteByte(0x0B); break;            // fin del preambulo
                         case 0x06:                                      // mensaje
                             Message respuesta = Despachar(sesion, encoder.ReadMessage(new ArraySegment<byte>(Leer(s, LeerTamano(s))), buffers));
+                            Thread.Sleep(Demora);
                             ArraySegment<byte> datos = encoder.WriteMessage(respuesta, int.MaxValue, buffers);
                             s.WriteByte(0x06);
                             for (int n = datos.Count; ; n >>= 7)

@@ -65,16 +65,9 @@ namespace AppServerInterop
                 return retObj;
 
               }
-            catch (System.TimeoutException)
+            catch (System.TimeoutException e)
               {
-                  InicializaServer();
-                  retObj = com.AS_ApplyUpdates(ProviderName, Delta, MaxErrors, out ErrorCount, ref OwnerData);
-                  if (retObj == null)
-                  {
-                      return System.DBNull.Value;
-                  }
-
-                  return retObj;
+                  throw new System.Runtime.InteropServices.COMException(e.GetType().FullName + Message);
               }
             catch (Exception e)
             {
@@ -622,16 +615,9 @@ namespace AppServerInterop
                 pDataOUT = pDataOUT2;
                 return pReturn;
             }
-        catch (System.TimeoutException)
+        catch (System.TimeoutException e)
             {
-                InicializaServer();
-
-                object[] p = (object[])pDataIN;
-                object[] pDataOUT2;
-                int pReturn = com.EjecutarSQL(p, out pDataOUT2, out pStError);
-
-                pDataOUT = pDataOUT2;
-                return pReturn;
+                throw new System.Runtime.InteropServices.COMException(e.GetType().FullName + "  " + Message);
             }
         catch (Exception e)
             {
