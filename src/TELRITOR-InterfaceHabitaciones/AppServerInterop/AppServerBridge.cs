@@ -17,8 +17,8 @@ namespace AppServerInterop
         object g_data_out;
         string g_Txterror; 
  
-        string g_valueA;
-        string g_valueB;
+        string g_direccion;
+        string g_servicio;
         string Message = "El tiempo de inactividad ha sido superado, por favor ingrese nuevamente";
     
         #endregion
@@ -634,21 +634,21 @@ namespace AppServerInterop
 
         private void InicializaServer()
         {
-            Set_Appserver(g_valueA,g_valueB);
+            Set_Appserver(g_direccion,g_servicio);
             int pResult = ProgramLogin(g_data_in, out g_data_out, out g_Txterror);
             if (pResult == 1)
                 throw new System.Runtime.InteropServices.COMException(g_Txterror);
         }
 
 
-        public void Set_Appserver (string valueA, string valueB)
+        public void Set_Appserver (string pStDireccion, string pStServicio)
         {
 
-            g_valueA = valueA;
-            g_valueB = valueB;
+            g_direccion = pStDireccion;
+            g_servicio = pStServicio;
 
           
-            com = new ServiceWrapper<AppServerInterop.ServiceReference.IAppServerWcf>(g_valueA, g_valueB).Channel;
+            com = new ServiceWrapper<AppServerInterop.ServiceReference.IAppServerWcf>(g_direccion, g_servicio).Channel;
 
         }
 

@@ -7,7 +7,7 @@ namespace AppServerInterop
     [Guid("A5D0B3CF-4CB9-49D4-AA43-B6768A741AA2"), ComVisible(true)]
     public interface IAppServerBridge
     {
-        void Set_Appserver(string valueA, string valueB);
+        void Set_Appserver(string pStDireccion, string pStServicio);
         int ProgramLogin(object p_data_in, out object p_data_out, out string p_txtError);
         int Generic(object pDataIN, out object pDataOUT);
         DateTime BuscarFechaServidor();

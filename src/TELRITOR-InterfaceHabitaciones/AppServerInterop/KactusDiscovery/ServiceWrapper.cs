@@ -14,12 +14,12 @@ namespace KactusDiscovery
         /// </summary>
         public T Channel { get; private set; }
 
-        /// <param name="valueA">host:puerto del servidor</param>
-        /// <param name="valueB">nombre del servicio (ruta)</param>
-        public ServiceWrapper(string valueA, string valueB)
+        /// <param name="pStDireccion">host:puerto del servidor</param>
+        /// <param name="pStServicio">nombre del servicio (ruta)</param>
+        public ServiceWrapper(string pStDireccion, string pStServicio)
         {
             ChannelFactory<T> factory = new ChannelFactory<T>(new NetTcpBinding(SecurityMode.None),
-                                                              new EndpointAddress("net.tcp://" + valueA + "/" + valueB));
+                                                              new EndpointAddress("net.tcp://" + pStDireccion + "/" + pStServicio));
             Channel = factory.CreateChannel();
         }
     }
