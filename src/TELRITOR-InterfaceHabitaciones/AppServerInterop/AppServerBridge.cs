@@ -91,7 +91,7 @@ namespace AppServerInterop
         public object AS_GetRecords(string ProviderName, int Count, out int RecsOut, int Options, string CommandText, 
                                         ref object Params, ref object OwnerData)
         {
-            object retObj_2;
+            object retObj;
             if (CommandText == null) {
                 CommandText = "";
             }
@@ -109,9 +109,9 @@ namespace AppServerInterop
             }
 
             try {
-            retObj_2 = com.AS_GetRecords(ProviderName, Count, out RecsOut, Options, CommandText, ref p, ref OwnerData);
+            retObj = com.AS_GetRecords(ProviderName, Count, out RecsOut, Options, CommandText, ref p, ref OwnerData);
             Params = "";
-            return retObj_2;
+            return retObj;
             } 
              catch (FaultException e)
               {
@@ -120,16 +120,16 @@ namespace AppServerInterop
              catch (System.ServiceModel.CommunicationException)
               {
                 InicializaServer();
-                  retObj_2 = com.AS_GetRecords(ProviderName, Count, out RecsOut, Options, CommandText, ref p, ref OwnerData);
+                  retObj = com.AS_GetRecords(ProviderName, Count, out RecsOut, Options, CommandText, ref p, ref OwnerData);
                   Params = "";
-                  return retObj_2;
+                  return retObj;
               }
              catch (System.TimeoutException)
               {
                   InicializaServer();
-                  retObj_2 = com.AS_GetRecords(ProviderName, Count, out RecsOut, Options, CommandText, ref p, ref OwnerData);
+                  retObj = com.AS_GetRecords(ProviderName, Count, out RecsOut, Options, CommandText, ref p, ref OwnerData);
                   Params = "";
-                  return retObj_2;
+                  return retObj;
               }
             catch (Exception e)
             {
@@ -336,14 +336,14 @@ namespace AppServerInterop
 
 
                 //inicializamos array
-                object[] g_data_in_dd = (object[])p_data_in;
+                object[] p = (object[])p_data_in;
 
 
                 //recibimos codigos respectivos
-                object[] g_data_out;
-                int pReturn = com.ProgramLogin(g_data_in_dd, out g_data_out, out p_txtError);
+                object[] p2;
+                int pReturn = com.ProgramLogin(p, out p2, out p_txtError);
 
-                p_data_out = g_data_out;
+                p_data_out = p2;
                 return pReturn;
 
 
