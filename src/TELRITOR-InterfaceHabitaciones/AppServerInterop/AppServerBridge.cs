@@ -1,6 +1,5 @@
 using System;
 using System.Runtime.InteropServices;
-using System.Data.Common;
 using System.ServiceModel;
 using KactusDiscovery;
 
@@ -431,10 +430,7 @@ namespace AppServerInterop
 
             try
             {
-                System.DateTime pReturn = com.BuscarFechaServidor();
-
-
-                return pReturn;
+                return com.BuscarFechaServidor();
             }
             catch (System.ServiceModel.FaultException e)
             {
@@ -530,9 +526,7 @@ namespace AppServerInterop
             try
             {  
                 object[] p = (object[])pDataIN;
-                int pReturn = com.GenerarRMT(p);
-
-                return pReturn;
+                return com.GenerarRMT(p);
             }
             catch (System.ServiceModel.FaultException e)
             {
